@@ -73,7 +73,7 @@ namespace Altis_Script_HPP_Creator
                             while ((line = file.ReadLine()) != null)
                             {
                                 // replace all block comments
-                                string blockCommentPattern = @"/\*.*\*/";
+                                string blockCommentPattern = @"/\*.*?\*/";
                                 Regex reBlockComments = new Regex(blockCommentPattern);
                                 fileText = reBlockComments.Replace(fileText, "");
                                 // replace all line comments
@@ -95,7 +95,7 @@ namespace Altis_Script_HPP_Creator
                             }
                         }
                         // strip comments left on the last line
-                        fileText = new Regex(@"/\*.*\*/").Replace(fileText, "");
+                        fileText = new Regex(@"/\*.*?\*/").Replace(fileText, "");
                         fileText = new Regex(@"//.*").Replace(fileText, "");
                         folderHpp += "        {\n";
                         folderHpp += "            \"" + fileName + "\",\n";
