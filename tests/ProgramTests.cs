@@ -10,7 +10,10 @@ namespace Altis_Script_HPP_Creator
     {
         private readonly string root = Directory.CreateTempSubdirectory().FullName;
 
-        public void Dispose() => Directory.Delete(root, true);
+        public void Dispose()
+        {
+            Directory.Delete(root, true);
+        }
 
         private void write(string path, string text)
         {
@@ -19,7 +22,10 @@ namespace Altis_Script_HPP_Creator
             File.WriteAllText(path, text);
         }
 
-        private string read(string fileName) => File.ReadAllText(Path.Combine(root, "hpp", fileName));
+        private string read(string fileName)
+        {
+            return File.ReadAllText(Path.Combine(root, "hpp", fileName));
+        }
 
         // Runs the program's own entry point, as its users start it, on root/src and root/hpp.
         private void run(params string[] extraArgs)
