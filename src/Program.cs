@@ -117,7 +117,8 @@ namespace Altis_Script_HPP_Creator
 
         private static void clearFolder(string FolderName)
         {
-            DirectoryInfo dir = new DirectoryInfo(FolderName);
+            // The folder is made when it does not exist yet, as on a first run.
+            DirectoryInfo dir = Directory.CreateDirectory(FolderName);
 
             foreach (FileInfo fi in dir.GetFiles())
             {

@@ -28,9 +28,9 @@ namespace Altis_Script_HPP_Creator
         }
 
         // Runs the program's own entry point, as its users start it, on root/src and root/hpp.
+        // root/hpp is not made here, so a test that writes nothing there runs as a first run.
         private void run(params string[] extraArgs)
         {
-            Directory.CreateDirectory(Path.Combine(root, "hpp"));
             string[] args = new[] { Path.Combine(root, "src"), Path.Combine(root, "hpp") }.Concat(extraArgs).ToArray();
             Assembly.Load("Program").EntryPoint.Invoke(null, new object[] { args });
         }
