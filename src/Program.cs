@@ -82,7 +82,7 @@ namespace Altis_Script_HPP_Creator
                                 fileText = reLineComments.Replace(fileText, "");
 
                                 // Each double quote becomes four because the text is written
-                                // inside a quoted string at line 98. Line breaks are dropped and
+                                // inside a quoted string of the entry below. Line breaks are dropped and
                                 // tabs become spaces, so a whole script ends up on one line.
                                 fileText += line.Replace("\r", "").Replace("\n", "").Replace("\"", "\"\"\"\"").Replace("\t", " ");
 
